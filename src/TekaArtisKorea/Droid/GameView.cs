@@ -190,6 +190,14 @@ namespace TekaArtisKorea.Droid
 				soundManager.PlaySound ("click");	
 				appInfo.RateThisGame();
 			};	
+
+			var linearLayoutAbout = (LinearLayout)dialogMenu.FindViewById (Resource.Id.linearLayoutAbout);
+			linearLayoutAbout.Click += (s4, e4) => {
+				dialogMenu.Dismiss ();
+				isMenuVisible = false;
+				soundManager.PlaySound ("click");
+				StartActivity (new Intent (this, typeof(AboutView)));
+			};
 		
 			dialogMenu.CancelEvent += (cSender, cE) => {
 				this.isMenuVisible = false;

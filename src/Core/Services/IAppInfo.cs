@@ -1,0 +1,7 @@
+namespace CelebGame.Core.Services
+{
+	public interface IAppInfo
+	{
+		void RateThisGame ();
+	}
+}

@@ -1,0 +1,8 @@
+using Cirrious.MvvmCross.ViewModels;
+
+namespace CelebGame.Core.ViewModels
+{
+	public class AboutViewModel : MvxViewModel
+	{
+	}
+}
