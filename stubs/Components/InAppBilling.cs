@@ -105,7 +105,7 @@ namespace Xamarin.InAppBilling
 
 		public Task<IList<Product>> QueryInventoryAsync (IList<string> skuList, string itemType)
 		{
-			return Task.Run (() => (IList<Product>)skuList.Where (PlayStore.Listing.ContainsKey)
+			return Host.Current.Background (() => (IList<Product>)skuList.Where (PlayStore.Listing.ContainsKey)
 				.Select (id => new Product { ProductId = id, Price = PlayStore.Listing [id] }).ToList ());
 		}
 

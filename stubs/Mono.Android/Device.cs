@@ -104,7 +104,7 @@ namespace Android.Graphics
 		public static Task<Bitmap> DecodeResourceAsync (Resources res, int id, Options opts)
 		{
 			var path = res.FilePath (id);
-			return Task.Run (() => {
+			return Host.Current.Background (() => {
 				var header = new byte[24];
 				using (var file = File.OpenRead (path))
 					file.Read (header, 0, header.Length);

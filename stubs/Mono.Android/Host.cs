@@ -173,6 +173,23 @@ namespace Android.Runtime
 			});
 		}
 
+		// Work off the UI thread whose result comes back on it; the UI thread is not idle meanwhile.
+		internal Task<T> Background<T> (Func<T> work)
+		{
+			var result = new TaskCompletionSource<T> ();
+			Interlocked.Increment (ref outstanding);
+			Task.Run (() => {
+				try {
+					var value = work ();
+					Post (() => result.SetResult (value));
+				} catch (Exception e) {
+					Post (() => result.SetException (e));
+				}
+				Interlocked.Decrement (ref outstanding);
+			});
+			return result.Task;
+		}
+
 		// Runs on the UI thread and waits for it.
 		public T Run<T> (Func<T> func)
 		{

@@ -628,7 +628,7 @@ namespace TekaArtisKorea.Droid
 			ViewModel.AnswerRemoveLetters = ViewModel.AnswerExcludingExposed;
 
 			foreach (var tv in textViewList) {
-				if(ViewModel.HideTextView(tv.Text))
+				if(tv.Visibility == ViewStates.Visible && ViewModel.HideTextView(tv.Text))
 					tv.Visibility = ViewStates.Invisible;
 			}
 			ViewModel.LettersRemoved = true;
