@@ -91,8 +91,13 @@ namespace Android.Runtime
 			var host = Start (app, Path.Combine (AppContext.BaseDirectory, "data"), Console.Out);
 			host.Command ("screen");
 			string line;
-			while (!host.Ended && (line = Console.ReadLine ()) != null && line.Trim () != "quit")
-				host.Command (line);
+			while (!host.Ended && (line = Console.ReadLine ()) != null && line.Trim () != "quit") {
+				try {
+					host.Command (line);
+				} catch (Exception e) {
+					Console.WriteLine ("error: " + e.GetBaseException ().Message);
+				}
+			}
 			host.Stop ();
 		}
 
@@ -243,6 +248,7 @@ namespace Android.Runtime
 			var below = Top;
 			var activity = (Activity)Activator.CreateInstance (intent.Component);
 			activity.Intent = intent;
+			Console.WriteLine ("activity: " + activity.GetType ().Name + " started");
 			if (below != null)
 				below.OnPause ();
 			activities.Add (activity);

@@ -26,11 +26,8 @@ namespace Android.Views
 	{
 		public View (Context context)
 		{
-			Context = context;
 			Id = -1;
 		}
-
-		public Context Context { get; private set; }
 
 		public int Id { get; set; }
 

@@ -15,15 +15,12 @@ namespace Android.Widget
 
 		public string Text { get; set; }
 
-		public Typeface Typeface { get; set; }
-
 		public void SetTextColor (Color color)
 		{
 		}
 
 		public void SetTypeface (Typeface tf, TypefaceStyle style)
 		{
-			Typeface = tf;
 		}
 
 		internal override string Describe ()

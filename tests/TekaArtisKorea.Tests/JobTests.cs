@@ -26,6 +26,7 @@ namespace TekaArtisKorea.Tests
 			Assert.Equal (18, count (screen, "TextView textView\\d+ \"[A-Z]\"\n"));
 			Assert.Equal (g.Answer.Length, count (screen, "EditText \\d+\n"));
 			Assert.Contains ("AdView", screen);
+			Assert.StartsWith ("activity: SplashScreen started\nactivity: GameView started\n", g.Host.Output);
 			Assert.Contains ("sound: start", g.Host.Output);
 			Assert.Empty (g.Host.Errors);
 		}
@@ -202,13 +203,11 @@ namespace TekaArtisKorea.Tests
 		public void RestorePurchasesTurnsOwnedPurchasesIntoCoins ()
 		{
 			using var g = new Game ();
-			g.Do ("tap buttonCoins", "tap textViewLinearLayoutCancel");
-			g.Ui (g.View.UpdatePurchasedItems);
-			Assert.Contains ("\"There are no purchases to restore.\"", g.Do ("screen"));
+			Assert.Contains ("\"There are no purchases to restore.\"", g.Do ("tap buttonCoins", "tap buttonRestorePurchases"));
 			g.Do ("tap OK");
 
 			PlayStore.Owned.Add (new Purchase { ProductId = "tekaartiskorea.coinsforsale2", PurchaseState = PurchaseState.Purchased });
-			g.Ui (g.View.UpdatePurchasedItems);
+			g.Do ("tap buttonRestorePurchases");
 			Assert.Equal (300, g.Vm.PurchasedCoins);
 			Assert.Empty (PlayStore.Owned);
 		}

@@ -317,6 +317,12 @@ namespace TekaArtisKorea.Droid
 			};
 
 
+			var btnRestorePurchases = (Button)dialogGetCoins.FindViewById (Resource.Id.buttonRestorePurchases);
+			btnRestorePurchases.Click += (s3, e3) => {
+				soundManager.PlaySound("click");
+				UpdatePurchasedItems ();
+			};
+
 			var linearLayoutCancel = (TextView)dialogGetCoins.FindViewById (Resource.Id.textViewLinearLayoutCancel);
 			linearLayoutCancel.Click += (s, arg) => {
 				dialogGetCoins.Dismiss ();
