@@ -387,7 +387,7 @@ namespace Android.Content.Res
 
 		public int GetIdentifier (string name, string defType, string defPackage)
 		{
-			var kind = defType == "anim" ? "Animation" : char.ToUpperInvariant (defType [0]) + defType.Substring (1);
+			var kind = char.ToUpperInvariant (defType [0]) + defType.Substring (1);
 			return entries.Where (e => e.Value.Item1 == kind && e.Value.Item2 == name).Select (e => e.Key).FirstOrDefault ();
 		}
 

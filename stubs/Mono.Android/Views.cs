@@ -244,8 +244,7 @@ namespace Android.Views
 		private View create (XElement e)
 		{
 			var name = e.Name.LocalName;
-			var type = name.Contains (".") ? AppDomain.CurrentDomain.GetAssemblies ().Select (a => a.GetType (name)).First (t => t != null)
-				: typeof(View).Assembly.GetType ("Android.Widget." + name) ?? typeof(View).Assembly.GetType ("Android.Views." + name);
+			var type = typeof(View).Assembly.GetType ("Android.Widget." + name);
 			var view = (View)Activator.CreateInstance (type, context);
 			var res = context.Resources;
 			var id = (string)e.Attribute (android + "id");
