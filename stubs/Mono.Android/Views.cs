@@ -259,6 +259,9 @@ namespace Android.Views
 			var max = (string)e.Attribute (android + "max");
 			if (max != null)
 				((Android.Widget.SeekBar)view).Max = int.Parse (max);
+			var isChecked = (string)e.Attribute (android + "checked");
+			if (isChecked != null)
+				((Android.Widget.RadioButton)view).Checked = bool.Parse (isChecked);
 			foreach (var child in e.Elements ())
 				((ViewGroup)view).AddView (create (child));
 			if (Factory != null)

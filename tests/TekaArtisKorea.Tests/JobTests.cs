@@ -160,6 +160,7 @@ namespace TekaArtisKorea.Tests
 		{
 			using var g = new Game ();
 			var screen = g.Do ("tap btnMenu", "seek seekBarSoundVolume 30");
+			Assert.Contains ("radioButtonDefault", screen.Split ('\n').Single (l => l.Contains (" checked")));
 			Assert.Contains ("textViewSoundVolume \"30\"", screen);
 			Assert.Equal (0.3f, g.Settings.SoundVolumeSetting);
 			screen = g.Do ("tap radioButtonSabah");
@@ -174,7 +175,9 @@ namespace TekaArtisKorea.Tests
 			g.Do ("tap textViewLinearLayoutCancel");
 			Assert.DoesNotContain ("dialog", g.Do ("tap btnMenu", "tap textViewDialogMenuOK").Split ('\n') [0]);
 			using var again = g.Restart ();
-			Assert.Contains ("\"Bahasa\"", again.Do ("tap btnMenu"));
+			screen = again.Do ("tap btnMenu");
+			Assert.Contains ("\"Bahasa\"", screen);
+			Assert.Contains ("radioButtonSabah", screen.Split ('\n').Single (l => l.Contains (" checked")));
 		}
 
 		[Fact]

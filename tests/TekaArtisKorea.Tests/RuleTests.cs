@@ -31,6 +31,11 @@ namespace TekaArtisKorea.Tests
 			again.Type (again.Answer);
 			again.Do ("tap dialogButtonOK");
 			Assert.True (again.Host.Ended);
+			using var third = again.Restart ();
+			var screen = third.Do ("screen");
+			Assert.Contains ("imageViewLevels [level1_1 200x200]", screen);
+			Assert.Contains ("textViewImagesLevelName \"1 - 1\"", screen);
+			Assert.DoesNotContain ("error:", third.Host.Output);
 		}
 
 		[Fact]

@@ -150,10 +150,11 @@ namespace CelebGame.Core.ViewModels
 		public string GetDrawableString ()
 		{
 			if (QuestionNo >= GetLevelImageCount) {
-				if (answersOf (Level + 1).Count == 0)
-					return null;
-				settings.LevelSetting++;
+				// after the last level the next start begins again at 1 - 1
+				settings.LevelSetting = answersOf (Level + 1).Count == 0 ? 1 : Level + 1;
 				QuestionNo = 0;
+				if (Level == 1)
+					return null;
 			}
 			var letters = answerLetters;
 			var scrambled = letters.Select (c => c.ToString ()).ToList ();
