@@ -78,6 +78,8 @@ namespace Android.Runtime
 			host.ApplicationContext = new Context ();
 			Console.SetOut (new Writer (host, echo));
 			var launcher = app.GetTypes ().First (t => t.GetCustomAttributes<ActivityAttribute> ().Any (a => a.MainLauncher));
+			// A caller waiting for idle holds a pool thread; awaits' timers need free ones to come back in time.
+			ThreadPool.SetMinThreads (16, 16);
 			host.uiThread = new Thread (host.loop) { IsBackground = true, Name = "ui" };
 			host.uiThread.Start ();
 			host.StartActivity (new Intent (host.ApplicationContext, launcher));
