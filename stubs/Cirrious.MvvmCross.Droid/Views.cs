@@ -64,7 +64,7 @@ namespace Cirrious.MvvmCross.Droid.Views
 			var name = viewModelType.Name.Substring (0, viewModelType.Name.Length - "Model".Length);
 			var view = AppDomain.CurrentDomain.GetAssemblies ().SelectMany (a => a.GetTypes ())
 				.First (t => t.Name == name && typeof(MvxActivity).IsAssignableFrom (t));
-			Host.Current.ApplicationContext.StartActivity (new Intent (Host.Current.ApplicationContext, view));
+			Host.Current.ApplicationContext.StartActivity (new Intent (Host.Current.ApplicationContext, view).AddFlags (ActivityFlags.NewTask));
 		}
 
 		public void Close (IMvxViewModel viewModel)

@@ -131,6 +131,13 @@ namespace Android.App
 		{
 			Host.Finish (this);
 		}
+
+		// Another instance in its place, made with the current configuration.
+		public void Recreate ()
+		{
+			StartActivity (Intent);
+			Finish ();
+		}
 	}
 
 	public abstract class Service : Context

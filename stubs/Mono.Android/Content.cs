@@ -55,6 +55,8 @@ namespace Android.Content
 
 		public void StartActivity (Intent intent)
 		{
+			if (!(this is Activity) && !intent.Flags.HasFlag (ActivityFlags.NewTask))
+				throw new Android.Util.AndroidRuntimeException ("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
 			Host.StartActivity (intent);
 		}
 
@@ -103,6 +105,12 @@ namespace Android.Content
 		public string ShortClassName { get; private set; }
 	}
 
+	[Flags]
+	public enum ActivityFlags
+	{
+		NewTask = 0x10000000
+	}
+
 	public class Intent : Java.Lang.Object
 	{
 		public const string ActionSend = "android.intent.action.SEND";
@@ -138,6 +146,14 @@ namespace Android.Content
 		internal Type Component { get; private set; }
 
 		public string Type { get; private set; }
+
+		public ActivityFlags Flags { get; private set; }
+
+		public Intent AddFlags (ActivityFlags flags)
+		{
+			Flags |= flags;
+			return this;
+		}
 
 		public Intent SetType (string type)
 		{

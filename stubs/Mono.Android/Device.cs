@@ -258,6 +258,13 @@ namespace Android.Provider
 
 namespace Android.Util
 {
+	public class AndroidRuntimeException : Exception
+	{
+		public AndroidRuntimeException (string message) : base (message)
+		{
+		}
+	}
+
 	public class DisplayMetrics : Java.Lang.Object
 	{
 		public int HeightPixels { get; set; }

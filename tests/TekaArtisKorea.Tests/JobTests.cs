@@ -28,6 +28,13 @@ namespace TekaArtisKorea.Tests
 			Assert.Contains ("AdView", screen);
 			Assert.StartsWith ("activity: SplashScreen started\nactivity: GameView started\n", g.Host.Output);
 			Assert.Contains ("sound: start", g.Host.Output);
+			// A game screen that finds the sounds gone loads them again, and its tiles still take taps.
+			g.Ui (() => {
+				Mvx.Resolve<ISoundManager> ().ClearAllSounds ();
+				g.View.StartActivity (new Android.Content.Intent (g.View, typeof(GameView)));
+			});
+			g.Host.WaitIdle ();
+			Assert.Equal (1, count (g.Do ("tap textView1"), "textView1 \"[A-Z]\" invisible"));
 			Assert.Empty (g.Host.Errors);
 		}
 

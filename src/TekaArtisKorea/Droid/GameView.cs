@@ -1104,7 +1104,7 @@ namespace TekaArtisKorea.Droid
 		private void showInterstitial ()
 		{
 			// Interstitial 
-			if (settings.IsAdsVisibleSetting && (this.ViewModel.QuestionNo + 1) % 3 == 0 && isConnected() && finalAd.IsLoaded) {
+			if (settings.IsAdsVisibleSetting && (this.ViewModel.QuestionNo + 1) % 3 == 0 && isConnected() && finalAd != null && finalAd.IsLoaded) {
 				finalAd.Show ();
 			}	
 		}
@@ -1349,7 +1349,7 @@ namespace TekaArtisKorea.Droid
 				Locale = locale
 			};
 			this.BaseContext.Resources.UpdateConfiguration (config, this.BaseContext.Resources.DisplayMetrics);				
-			SetContentView(Resource.Layout.GameView);
+			Recreate ();
 		}
 			
 		private bool IsServiceRunning ()

@@ -15,7 +15,7 @@ namespace TekaArtisKorea.Droid
 		public void RateThisGame ()
 		{
 			var uri = Android.Net.Uri.Parse ("market://details?id=" + context.PackageName);
-			context.StartActivity (new Intent (Intent.ActionView, uri));
+			context.StartActivity (new Intent (Intent.ActionView, uri).AddFlags (ActivityFlags.NewTask));
 		}
 	}
 

@@ -7,7 +7,7 @@ using Cirrious.CrossCore.Droid.Platform;
 
 namespace TekaArtisKorea.Droid
 {
-	// The app's dialogs for the UserInteraction plugin: titles and messages are string resource names,
+	// The app's dialogs for the UserInteraction plugin: titles (empty for none) and messages are string resource names,
 	// shown in the current language.
 	public class UserInteraction : IUserInteraction
 	{
@@ -15,7 +15,7 @@ namespace TekaArtisKorea.Droid
 		{
 			var res = activity.Resources;
 			return new AlertDialog.Builder (activity)
-				.SetTitle (res.GetString (res.GetIdentifier (title, "string", activity.PackageName)))
+				.SetTitle (string.IsNullOrEmpty (title) ? title : res.GetString (res.GetIdentifier (title, "string", activity.PackageName)))
 				.SetMessage (res.GetString (res.GetIdentifier (message, "string", activity.PackageName)));
 		}
 
