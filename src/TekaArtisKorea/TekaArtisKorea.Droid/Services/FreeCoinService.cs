@@ -35,7 +35,7 @@ namespace TekaArtisKorea.Droid.Services
 
 			countdown = countdownLength;
 
-			DoStuff();
+			StartCountdown();
 
 		}
 
@@ -47,7 +47,7 @@ namespace TekaArtisKorea.Droid.Services
 			Android.Util.Log.Debug(TAG, "FreeCoinService stopped");
 		}
 
-		public void DoStuff()
+		public void StartCountdown()
 		{
 
 			_timer = new System.Threading.Timer((o) =>
