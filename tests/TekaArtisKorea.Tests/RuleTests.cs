@@ -2,7 +2,7 @@ using Xunit;
 
 namespace TekaArtisKorea.Tests
 {
-	// The rules and branches that the jobs rest on.
+	// The rules and branches that the game rests on.
 	public class RuleTests
 	{
 		[Fact]

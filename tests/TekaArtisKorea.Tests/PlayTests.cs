@@ -9,8 +9,8 @@ using Xunit;
 
 namespace TekaArtisKorea.Tests
 {
-	// One test a job of the game, from the launcher through the views the player taps.
-	public class JobTests
+	// One test for each thing the player does, from the launcher through the views the player taps.
+	public class PlayTests
 	{
 		private static int count (string text, string pattern) => Regex.Matches (text, pattern).Count;
 
